@@ -9,8 +9,8 @@ SceneManager.scenes[0] = GameScene.Build;
 SceneManager.LoadScene(0);
 for(string line; (line = Console.ReadLine()) != null;){
 	string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Append("1").ToArray();
-	KeyCode[] keys = words[0].Trim('-').Select(c => (KeyCode)Array.IndexOf(Enum.GetNames<KeyCode>(), char.ToUpper(c) + "")).ToArray();
 	if(words.Length == 1) continue;
+	KeyCode[] keys = words[0].Trim('-').Select(c => (KeyCode)Array.IndexOf(Enum.GetNames<KeyCode>(), char.ToUpper(c) + "")).ToArray();
 	if(!int.TryParse(words[1], out int frames) || frames < 1 || keys.Contains((KeyCode)(-1))){
 		Console.WriteLine($"skipped '{line}': keys are any of A, D, E, R or -, then a count of frames");
 		continue;

@@ -169,9 +169,10 @@ public class GameTests {
 		int bars = Object.FindObjectsOfType<Slider>().Length;
 		RunUntil(() => robotPower.curPower < 5, D, E);
 		float x = robot.transform.position.x;
-		Run(1, E);
-		Assert.Equal(3, robotPower.curPower);
+		Run(2, E);
+		Assert.Equal(2, robotPower.curPower);
 		Assert.Equal(x, robot.transform.position.x);
+		Assert.Equal(3, health.curHealth);
 		Run(3);
 		Assert.Equal(2, health.curHealth);
 		RunUntil(() => robot.GetComponent<RobotEnemy>() == null, E);
@@ -216,18 +217,19 @@ public class GameTests {
 		Assert.Equal(new[] { -1, 1 }, tries.Select(_ => Extensions.RandomPlusMinus()).Distinct().Order());
 		Assert.Equal(new[] { 1, -1, 0 }, new[] { 2f, -0.5f, 0f }.Select(v => v.OneMinusOneOrZero()));
 		Transform a = new GameObject().transform, b = new GameObject().transform;
-		a.SetPosition(new Vector3(1, 1, 0));
-		b.localScale = new Vector3(2, 2, 1);
-		b.SetLocalPosition(new Vector3(3, 1, 0));
-		a.LookAt2D(new Vector2(1, 3));
-		Assert.Equal(1, a.right.y, 4);
-		Assert.Equal(new Vector2(-1, 0), a.GetDirection2D(new Vector2(3, 1)));
+		a.localScale = new Vector3(2, 2, 1);
+		a.SetPosition(new Vector3(3, 1, 0));
+		b.parent = a;
+		b.SetLocalPosition(new Vector3(-1, 0, 0));
 		var list = new[] { a, b }.ToList();
 		Assert.Same(a, list.LastItem(-1));
-		Assert.Equal(new[] { a.GetPosition(), new Vector3(3, 1, 0) }, list.GetPositions());
+		Assert.Equal(new[] { a.GetPosition(), new Vector3(1, 1, 0) }, list.GetPositions());
 		Assert.Equal(b.GetLocalPosition(), list.GetLocalPositions()[1]);
-		Assert.Equal(new Vector3(-1, 0, 0), a.GetRelativePosition(b));
-		Assert.Equal(list.Select(t => t.GetRelativePosition(b)), list.GetRelativePositions(b));
+		Assert.Equal(new Vector3(-1, 0, 0), b.GetRelativePosition(a));
+		Assert.Equal(list.Select(t => t.GetRelativePosition(a)), list.GetRelativePositions(a));
+		Assert.Equal(new Vector2(1, 0), b.GetDirection2D(new Vector2(0, 1)));
+		b.LookAt2D(new Vector2(1, 3));
+		Assert.Equal(1, b.right.y, 4);
 	}
 
 	[Fact]
