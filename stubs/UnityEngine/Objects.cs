@@ -141,7 +141,7 @@ namespace UnityEngine {
 		}
 
 		static void Send(string message) {
-			foreach (MonoBehaviour b in Live.SelectMany(o => o.components.OfType<MonoBehaviour>().ToArray()).ToArray()) {
+			foreach (MonoBehaviour b in Live.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray()) {
 				if(message == "Start" ? b.started : !b.started) continue;
 				b.started = true;
 				b.Send(message);

@@ -105,7 +105,8 @@ namespace UnityEngine {
 		// The first collider along the segment, sampled every 0.02 units, leaving out those that it starts inside.
 		public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers) {
 			Collider2D[] all = Object.FindObjectsOfType<Collider2D>().Where(c => (layerMask >> c.gameObject.layer & 1) == 1 && !Overlap(c, start, Vector2.zero, 0)).ToArray();
-			for(float t = 0; t <= 1; t += 0.02f / Vector2.Distance(start, end)) {
+			float step = 0.02f / Vector2.Distance(start, end);
+			for(float t = 0; t <= 1; t += step) {
 				Collider2D hit = all.FirstOrDefault(c => Overlap(c, start + (end - start) * t, Vector2.zero, 0));
 				if(hit != null) return new RaycastHit2D { collider = hit };
 			}
