@@ -108,11 +108,11 @@ public class RobotEnemy : MonoBehaviour {
 		get{
 			Debug.DrawLine(transPos + walkDir * rayLength, transPos + walkDir * rayLength + new Vector2(0, - rayLength));
 			// Checks for ground below a point rayLength ahead; no ground means an edge.
-			bool wllDetect = Physics2D.Linecast(transPos + walkDir * rayLength , transPos + walkDir * rayLength +  new Vector2(0, -rayLength));
+			bool groundDetect = Physics2D.Linecast(transPos + walkDir * rayLength , transPos + walkDir * rayLength +  new Vector2(0, -rayLength));
 			Debug.DrawRay(transPos, walkDir * rayLength, Color.grey);
 			bool wallDetect = (Physics2D.Raycast(transPos, walkDir, rayLength).collider != null);
 			// Walking goes on only with no wall ahead and ground at the probe point.
-			return !wallDetect && wllDetect;
+			return !wallDetect && groundDetect;
 		}
 	}
 	
