@@ -119,7 +119,7 @@ public class RobotEnemy : MonoBehaviour {
 	bool CanSeeTarget{
 		get{
 			// Any hit on Ground or Default between muzzle and target blocks sight.
-			bool lineOfSight = Physics2D.Linecast(shootObj.position, target.position, LayerMask.GetMask("Ground", "Default"));
+			bool sightBlocked = Physics2D.Linecast(shootObj.position, target.position, LayerMask.GetMask("Ground", "Default"));
 			float xDif = transPos.x - target.position.x;
 			bool directionDif = xDif > 0 && !facingRight || xDif < 0 && facingRight;
 			// The target must lie within half the fov, 30 degrees, of the walk direction, and
@@ -127,7 +127,7 @@ public class RobotEnemy : MonoBehaviour {
 			bool angle = (Vector2.Angle(target.position - transform.position, walkDir) < fov/2);
 			bool dist = (Vector2.Distance(transform.position, target.position) < 15);
 			
-			return !lineOfSight && directionDif && angle && dist;
+			return !sightBlocked && directionDif && angle && dist;
 		}
 	}
 	
