@@ -24,8 +24,7 @@ public class InteractableObject : MonoBehaviour {
 		
 		// The prompt field starts as a prefab and is replaced by the spawned child instance, so
 		// Start must run only once.
-		GameObject p = (GameObject)Instantiate(prompt, transform);
-		prompt = p;
+		prompt = Instantiate(prompt, transform);
 		prompt.transform.localPosition = promptOffset;
 		prompt.SetActive(false);
 	}

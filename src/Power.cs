@@ -14,8 +14,7 @@ public class Power : MonoBehaviour {
 		
 	void Start () {
 		// Requires an object named "Canvas" in the scene; each Power owns one bar under it.
-		GameObject p = (GameObject)Instantiate(powerBarPrefab, GameObject.Find("Canvas").transform);
-		powerBar = p.GetComponent<Slider>();
+		powerBar = Instantiate(powerBarPrefab, GameObject.Find("Canvas").transform).GetComponent<Slider>();
 		
 		cam = GameObject.FindGameObjectWithTag(Tags.cam).GetComponent<Camera>();
 		powerBar.minValue = 0;

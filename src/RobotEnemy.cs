@@ -72,7 +72,7 @@ public class RobotEnemy : MonoBehaviour {
 	}
 	
 	public void Shoot () {
-		GameObject bullet = (GameObject)Instantiate(bulletPrefab, shootObj.position, shootObj.rotation);
+		GameObject bullet = Instantiate(bulletPrefab, shootObj.position, shootObj.rotation);
 		// Multiplying by localScale.x fires to the left once Flip has made the scale negative.
 		bullet.GetComponent<Rigidbody2D>().AddForce(bullet.transform.right * 30*transform.localScale.x, ForceMode2D.Impulse);
 		bullet.GetComponent<SpriteRenderer>().color = Color.red;
