@@ -76,7 +76,7 @@ namespace UnityEngine {
 			for(int i = 0; i < all.Length; i++) {
 				for(int j = i + 1; j < all.Length; j++) {
 					Collider2D a = all[i], b = all[j];
-					if(a.gameObject != b.gameObject && Overlap(a, b.center, b.halfSize, b.rounding)
+					if(a.gameObject != b.gameObject && Overlap(a.center - b.center, a.halfSize + b.halfSize, a.rounding + b.rounding)
 						&& (a.isTrigger || b.isTrigger || !ignored.Contains((a, b)) && !ignoredLayers.Contains((a.gameObject.layer, b.gameObject.layer)))) now.Add((a, b));
 				}
 			}
@@ -96,19 +96,20 @@ namespace UnityEngine {
 		}
 
 		// Shapes that only touch do not overlap.
-		static bool Overlap(Collider2D a, Vector2 center, Vector2 halfSize, float rounding) {
-			Vector2 d = a.center - center, h = a.halfSize + halfSize;
-			float r = a.rounding + rounding, x = MathF.Abs(d.x) - h.x, y = MathF.Abs(d.y) - h.y;
+		// d is the distance between the centres, h the sum of the half sizes and r of the roundings.
+		static bool Overlap(Vector2 d, Vector2 h, float r) {
+			float x = MathF.Abs(d.x) - h.x, y = MathF.Abs(d.y) - h.y;
 			return r > 0 ? new Vector2(MathF.Max(x, 0), MathF.Max(y, 0)).magnitude < r : x < 0 && y < 0;
 		}
 
 		// The first collider along the segment, sampled every 0.02 units, leaving out those that it starts inside.
 		public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers) {
-			Collider2D[] all = Object.FindObjectsOfType<Collider2D>().Where(c => (layerMask >> c.gameObject.layer & 1) == 1 && !Overlap(c, start, Vector2.zero, 0)).ToArray();
+			var all = Object.FindObjectsOfType<Collider2D>().Where(c => (layerMask >> c.gameObject.layer & 1) == 1)
+				.Select(c => (c, center: c.center)).Where(x => !Overlap(x.center - start, x.c.halfSize, x.c.rounding)).ToArray();
 			float step = 0.02f / Vector2.Distance(start, end);
 			for(float t = 0; t <= 1; t += step) {
-				Collider2D hit = all.FirstOrDefault(c => Overlap(c, start + (end - start) * t, Vector2.zero, 0));
-				if(hit != null) return new RaycastHit2D { collider = hit };
+				var hit = all.FirstOrDefault(x => Overlap(x.center - (start + (end - start) * t), x.c.halfSize, x.c.rounding));
+				if(hit.c != null) return new RaycastHit2D { collider = hit.c };
 			}
 			return new RaycastHit2D();
 		}
